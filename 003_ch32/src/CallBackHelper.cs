@@ -43,6 +43,9 @@ namespace ch32
 			Response.StatusDescription = "OK";
 			Response.Write(Text);
 			Response.Flush();
+			// Under Mono, End does not always abort the page; this keeps its markup from following
+			// the text.
+			Response.SuppressContent = true;
 			// End stops the page there and raises ThreadAbortException, so code after a Write or
 			// HandleError call in the same request does not run.
 			Response.End();

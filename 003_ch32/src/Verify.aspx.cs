@@ -64,10 +64,13 @@ namespace ch32
 				
 				CallBackHelper.Write(sResult);
 			}
+			catch (System.Threading.ThreadAbortException)
+			{
+				// Write ends the request with Response.End; the runtime raises this again when the
+				// block ends, and it is not an error to report.
+			}
 			catch (Exception ex) 
 			{
-				// The ThreadAbortException raised by Write is caught here too, and the runtime
-				// raises it again when this block ends.
 				CallBackHelper.HandleError(ex);
 			}
 		}

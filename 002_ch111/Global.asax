@@ -1,0 +1,1 @@
+<%@ Application Inherits="ch111.Global" %>

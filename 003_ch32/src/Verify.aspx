@@ -1,0 +1,32 @@
+<%@ Page language="c#" CodeBehind="Verify.aspx.cs" AutoEventWireup="false" Inherits="ch32.Verify" %>
+<html>
+<head>
+<title>Verify</title>
+<script type="text/javascript">
+// Posts the form with IsCallBack, so tbUsername_TextChanged answers the code alone.
+function verify(box) {
+	var form = document.forms[0], data = "IsCallBack=1";
+	for (var i = 0; i < form.elements.length; i++)
+		if (form.elements[i].name)
+			data += "&" + encodeURIComponent(form.elements[i].name) + "=" + encodeURIComponent(form.elements[i].value);
+	var x = new XMLHttpRequest();
+	x.open("POST", form.action, true);
+	x.setRequestHeader("Content-Type", "application/x-www-form-urlencoded");
+	x.onreadystatechange = function() {
+		if (x.readyState != 4) return;
+		var texts = { "0": "该用户名可以使用", "1": "用户名不合法", "2": "该用户名已存在" };
+		document.getElementById("lblMessage").innerHTML = texts[x.responseText] || x.responseText;
+	};
+	x.send(data);
+}
+</script>
+</head>
+<body>
+<form id="Form1" method="post" runat="server">
+	<asp:Label id="Label1" runat="server">用户名：</asp:Label>
+	<asp:TextBox id="tbUsername" runat="server" onkeyup="verify(this)"></asp:TextBox>
+	<asp:Label id="Label2" runat="server">3到15个字母、数字或下划线</asp:Label>
+	<br><asp:Label id="lblMessage" runat="server"></asp:Label>
+</form>
+</body>
+</html>

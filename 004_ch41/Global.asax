@@ -1,0 +1,1 @@
+<%@ Application Inherits="ch41.Global" %>

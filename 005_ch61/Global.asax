@@ -1,0 +1,1 @@
+<%@ Application Inherits="ch61.Global" %>

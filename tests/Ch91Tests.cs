@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+	public class Ch91Tests
+	{
+		static Dictionary<string, object>[] MapInfo(int x, int y)
+		{
+			return Web.List(new Web().Ajax("ch91", "ch91.Maps", "GetMapInfo", new { x, y }));
+		}
+
+		[Fact]
+		public void AlignedViewIsTwentyFiveTiles()
+		{
+			var imgs = MapInfo(0, 0);
+			Assert.Equal(25, imgs.Length);
+			Assert.Equal("small/l=0&t=0&w=100&h=100.jpg", imgs[0]["URL"]);
+			Assert.Equal(0, imgs[0]["LEFT"]);
+			Assert.Equal(0, imgs[0]["TOP"]);
+			Assert.Equal("small/l=400&t=400&w=100&h=100.jpg", imgs[24]["URL"]);
+		}
+
+		[Theory]
+		[InlineData(26, 0, 20, 2)]
+		[InlineData(0, 26, 20, 2)]
+		[InlineData(26, 26, 16, 4)]
+		public void UnalignedViewAddsStripsThatCoverIt(int x, int y, int tiles, int strips)
+		{
+			var imgs = MapInfo(x, y);
+			Assert.Equal(tiles, imgs.Count(i => ((string)i["URL"]).StartsWith("small/")));
+			Assert.Equal(strips, imgs.Count(i => ((string)i["URL"]).StartsWith("Pic.aspx?")));
+			// Every pixel of the 500x500 view is covered exactly once.
+			int area = 0;
+			foreach (var i in imgs)
+			{
+				var q = System.Web.HttpUtility.ParseQueryString((string)i["ID"]);
+				int w = int.Parse(q["w"]), h = int.Parse(q["h"]);
+				Assert.Equal(x * 5 + (int)i["LEFT"], int.Parse(q["l"]));
+				Assert.Equal(y * 5 + (int)i["TOP"], int.Parse(q["t"]));
+				Assert.InRange((int)i["LEFT"] + w, 1, 500);
+				Assert.InRange((int)i["TOP"] + h, 1, 500);
+				area += w * h;
+			}
+			Assert.Equal(500 * 500, area);
+		}
+	}
+}
