@@ -8,6 +8,8 @@ using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	/// <summary>Reaches the parts through the web server that run.sh starts.</summary>
