@@ -232,7 +232,7 @@ class Session(TcpClient client)
 		sql = Regex.Replace(sql, @"'\s*\+", "' ||");
 		sql = Regex.Replace(sql, @"\+\s*'", "|| '");
 		sql = Regex.Replace(sql, @"\bLIKE\b", "ILIKE", Ci);
-		return Regex.Replace(sql, @"\bCHARINDEX\s*\(([^,]+),((?:[^()]|\([^()]*\))+)\)", "strpos(lower($2), lower($1))", Ci);
+		return Regex.Replace(sql, @"\bCHARINDEX\s*\(([^,]+),((?:[^()]|\([^()]*\))+)\)", "strpos(lower($2) COLLATE \"default\", lower($1))", Ci);
 	}
 
 	void Execute(string text, List<NpgsqlParameter> args, bool rpc)
