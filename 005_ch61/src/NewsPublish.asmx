@@ -1,0 +1,1 @@
+<%@ WebService Language="c#" CodeBehind="NewsPublish.cs" Class="ch61.NewsPublish" %>

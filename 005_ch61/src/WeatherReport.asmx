@@ -1,0 +1,1 @@
+<%@ WebService Language="c#" CodeBehind="WeatherReport.cs" Class="ch61.WeatherReport" %>
