@@ -45,5 +45,16 @@ namespace Tests
 			}
 			Assert.Equal(500 * 500, area);
 		}
+
+		[Theory]
+		[InlineData(100, 100, "火车站")]
+		[InlineData(100, 120, "火车站")]
+		[InlineData(115, 100, "火车站")]
+		[InlineData(125, 100, "博物馆")]
+		[InlineData(100, 130, "")]
+		public void NearestPlaceWithinThirty(int x, int y, string place)
+		{
+			Assert.Equal(place, new Web().Ajax("ch91", "ch91.Maps", "GetPosInfo", new { x, y }));
+		}
 	}
 }
