@@ -7,7 +7,6 @@ set -eu
 cd "$(dirname "$0")"
 here=$PWD
 run=$here/run
-export MONO_IOMAP=all
 
 build() {
 	for p in stubs/*/*.csproj 0*/*.csproj; do dotnet build -nologo -v q "$p"; done

@@ -56,5 +56,20 @@ namespace Tests
 		{
 			Assert.Equal(place, new Web().Ajax("ch91", "ch91.Maps", "GetPosInfo", new { x, y }));
 		}
+
+		[Theory]
+		[InlineData("?l=100&t=200&w=300&h=50", 300, 50)]
+		[InlineData("", 100, 100)]
+		[InlineData("?l=0&t=0&w=5000&h=10", 1000, 10)]
+		public void PicCutsTheBigMap(string query, int width, int height)
+		{
+			var res = new Web().Send("/ch91/src/Pic.aspx" + query);
+			Assert.Equal("image/jpeg", res.Content.Headers.ContentType.MediaType);
+			using (var img = new System.Drawing.Bitmap(res.Content.ReadAsStreamAsync().Result))
+			{
+				Assert.Equal(width, img.Width);
+				Assert.Equal(height, img.Height);
+			}
+		}
 	}
 }

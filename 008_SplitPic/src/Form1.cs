@@ -201,7 +201,7 @@ namespace SplitPic
 					// Argument {3} fills both w and h because tiles are square, e.g.
 					// "l=200&t=100&w=100&h=100.jpg" for column 2, row 1.
 					string fileName =
-						String.Format("{0}\\l={1}&t={2}&w={3}&h={3}.jpg",
+						String.Format("{0}/l={1}&t={2}&w={3}&h={3}.jpg",
 						this.tbDestPath.Text, sx, sy, size);
 					scaledImage.Save(fileName);
 					scaledImage.Dispose();

@@ -1,0 +1,1 @@
+<%@ Page language="c#" CodeBehind="Pic.aspx.cs" AutoEventWireup="false" Inherits="ch91.Pic" %>
