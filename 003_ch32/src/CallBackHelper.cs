@@ -46,7 +46,7 @@ namespace ch32
 			// Under Mono, End does not always abort the page; this keeps its markup from following
 			// the text.
 			Response.SuppressContent = true;
-			// End stops the page there and raises ThreadAbortException, so code after a Write or
+			// End ends the request; where it raises ThreadAbortException, code after a Write or
 			// HandleError call in the same request does not run.
 			Response.End();
 		}
