@@ -54,6 +54,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RefusedStatementIsAnError()
+		{
+			// Position.username is NOT NULL: PostgreSQL refuses, the stand-in answers an ERROR and the code catches it.
+			Web web = new Web();
+			Assert.Equal(false, web.Ajax("ch61", "ch61.Main", "RecordPosition", new { strPanelName = "news", iX = 1, iY = 2 }));
+			Assert.Equal(true, web.Ajax("ch61", "ch61.Main", "RecordPosition", new { strUsername = "u3", strPanelName = "news", iX = 1, iY = 2 }));
+		}
+
+		[Fact]
 		public void Users()
 		{
 			Assert.Equal("true", News("AddUser", "username", "u1", "password", "p1"));
