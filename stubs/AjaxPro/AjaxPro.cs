@@ -97,6 +97,16 @@ namespace AjaxPro
 				path += (path.Length == 0 ? "window." : ".") + part;
 				sb.AppendFormat("if (!{0}) {0} = {{}};\n", path);
 			}
+			sb.AppendFormat("{0}.__call = function(method, names, a) {{\n" +
+				"\tvar args = {{}};\n" +
+				"\tfor (var i = 0; i < names.length; i++) args[names[i]] = a[i];\n" +
+				"\tvar x = new XMLHttpRequest();\n" +
+				"\tx.open('POST', {1}, false);\n" +
+				"\tx.setRequestHeader('X-AjaxPro-Method', method);\n" +
+				"\tx.send(JSON.stringify(args));\n" +
+				"\tvar res = JSON.parse(x.responseText);\n" +
+				"\tif (typeof a[names.length] == 'function') a[names.length](res);\n" +
+				"\treturn res;\n}};\n", path, json.Serialize(url));
 			foreach (MethodInfo method in type.GetMethods())
 			{
 				if (!method.IsDefined(typeof(AjaxMethodAttribute), true))
@@ -104,16 +114,8 @@ namespace AjaxPro
 				List<string> names = new List<string>();
 				foreach (ParameterInfo p in method.GetParameters())
 					names.Add(p.Name);
-				sb.AppendFormat("{0}.{1} = function() {{\n" +
-					"\tvar names = {2}, args = {{}};\n" +
-					"\tfor (var i = 0; i < names.length; i++) args[names[i]] = arguments[i];\n" +
-					"\tvar x = new XMLHttpRequest();\n" +
-					"\tx.open('POST', {3}, false);\n" +
-					"\tx.setRequestHeader('X-AjaxPro-Method', '{1}');\n" +
-					"\tx.send(JSON.stringify(args));\n" +
-					"\tvar res = JSON.parse(x.responseText);\n" +
-					"\tif (typeof arguments[names.length] == 'function') arguments[names.length](res);\n" +
-					"\treturn res;\n}};\n", path, method.Name, json.Serialize(names), json.Serialize(url));
+				sb.AppendFormat("{0}.{1} = function() {{ return {0}.__call('{1}', {2}, arguments); }};\n",
+					path, method.Name, json.Serialize(names));
 			}
 			return sb.ToString();
 		}
