@@ -1,5 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Net;
 using Xunit;
 
 namespace Tests
@@ -20,6 +25,22 @@ namespace Tests
 			Assert.Equal(0, imgs[0]["LEFT"]);
 			Assert.Equal(0, imgs[0]["TOP"]);
 			Assert.Equal("small/l=400&t=400&w=100&h=100.jpg", imgs[24]["URL"]);
+
+			// The tile at that URL, relative to Maps.aspx, is served though its path holds '&'.
+			string tile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../007_ch91/src", (string)imgs[0]["URL"]);
+			Directory.CreateDirectory(Path.GetDirectoryName(tile));
+			using (Bitmap img = new Bitmap(100, 100))
+				img.Save(tile, ImageFormat.Jpeg);
+			try
+			{
+				var res = new Web().Send("/ch91/src/" + imgs[0]["URL"]);
+				Assert.Equal(HttpStatusCode.OK, res.StatusCode);
+				Assert.Equal("image/jpeg", res.Content.Headers.ContentType.MediaType);
+			}
+			finally
+			{
+				File.Delete(tile);
+			}
 		}
 
 		[Theory]
