@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using Xunit;
 
 namespace Tests
@@ -27,6 +28,13 @@ namespace Tests
 			var rows = Web.Rows(Call("GetPhotoList", new { iCategoryID = 2 }));
 			Assert.Equal(new[] { "photos/lake.jpg", "photos/sunset.jpg" }, rows.Select(r => r["photo_path"]));
 			Assert.Equal(new object[] { 1, 2 }, rows.Select(r => r["id"]));
+			// PhotoSlide shows each from ../photo_path, i.e. /ch101/photos/NAME.
+			Assert.All(rows, r =>
+			{
+				var res = new Web().Send("/ch101/" + r["photo_path"]);
+				Assert.Equal(HttpStatusCode.OK, res.StatusCode);
+				Assert.Equal("image/jpeg", res.Content.Headers.ContentType.MediaType);
+			});
 		}
 
 		[Fact]
