@@ -56,9 +56,10 @@ namespace Tests
 		[Fact]
 		public void RefusedStatementIsAnError()
 		{
-			// Position.username is NOT NULL: PostgreSQL refuses, the stand-in answers an ERROR and the code catches it.
+			// Position.username is NOT NULL: PostgreSQL refuses, the stand-in answers an ERROR and the SqlException reaches the caller.
 			Web web = new Web();
-			Assert.Equal(false, web.Ajax("ch61", "ch61.Main", "RecordPosition", new { strPanelName = "news", iX = 1, iY = 2 }));
+			string text = web.Send("/ch61/ajaxpro/ch61.Main,ch61.ashx", new StringContent("{\"strPanelName\":\"news\",\"iX\":1,\"iY\":2}"), "RecordPosition").Content.ReadAsStringAsync().Result;
+			Assert.StartsWith("{\"value\":null,\"error\":\"23502: null value in column", text);
 			Assert.Equal(true, web.Ajax("ch61", "ch61.Main", "RecordPosition", new { strUsername = "u3", strPanelName = "news", iX = 1, iY = 2 }));
 		}
 

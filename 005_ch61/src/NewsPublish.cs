@@ -64,7 +64,7 @@ namespace ch61
 			// 
 			// sqlConnection
 			// 
-			this.sqlConnection.ConnectionString = "Data Source=localhost;user id=sa;password=;initial catalog=ch6";
+			this.sqlConnection.ConnectionString = System.Configuration.ConfigurationSettings.AppSettings["ConnStr"];
 			// 
 			// sqlCommandAddNews
 			// 
@@ -193,6 +193,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -221,6 +222,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -253,6 +255,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -286,6 +289,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -315,6 +319,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -346,6 +351,7 @@ namespace ch61
 			} 
 			catch
 			{
+				throw;
 			}
 			finally 
 			{
@@ -377,6 +383,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -408,6 +415,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -437,6 +445,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -464,6 +473,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -500,6 +510,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -535,6 +546,7 @@ namespace ch61
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
