@@ -47,7 +47,7 @@ namespace ch41
 			ArrayList names = new ArrayList();
 
 			//创建连接对象
-			string strConn = "Data Source=localhost;user id=sa;password=;initial catalog=pubs";
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["ConnStr"];
 			string	strSql = null;
 
 			// CHARINDEX = 1 means the query starts at position 1 of the lowercased name, so this
@@ -58,14 +58,22 @@ namespace ch41
 			SqlConnection conn = new SqlConnection(strConn);
 			SqlCommand cmd = new SqlCommand(strSql,conn);
 			cmd.Parameters.Add("@query", SqlDbType.NVarChar).Value = (query == null ? string.Empty : query);
-			conn.Open();
-			// CloseConnection makes dr.Close() close conn as well.
-			SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			try
+			{
+				conn.Open();
+				// CloseConnection makes dr.Close() close conn as well.
+				SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
-			while (dr.Read())
-			  names.Add(dr.GetString(0));
-			
-			dr.Close();
+				while (dr.Read())
+				  names.Add(dr.GetString(0));
+				
+				dr.Close();
+			}
+			finally
+			{
+				// Where the query or the read fails, dr.Close() is skipped; this still releases conn.
+				conn.Close();
+			}
 
 			return names;
 		}
@@ -102,7 +110,7 @@ namespace ch41
 		private void BindList()
 		{
 			//创建连接对象
-			string strConn = "Data Source=localhost;user id=sa;password=;initial catalog=pubs";
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["ConnStr"];
 			string	strSql = null;
 
 			// Exact match on first name, joined to jobs for job_desc. Every employee sharing that
@@ -125,6 +133,8 @@ namespace ch41
 			catch(SqlException se)
 			{
 				Response.Write(se.Message);
+				// ds holds no table then; the message above is the answer.
+				return;
 			}
 			finally
 			{

@@ -42,7 +42,7 @@ namespace ch41
 			ArrayList names = new ArrayList();
 
 			//创建连接对象
-			string strConn = "Data Source=localhost;user id=sa;password=;initial catalog=pubs";
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["ConnStr"];
 			string	strSql = null;
 
 			// Prefix match on the lowercased first name. For example, "ma" finds "Maria" because
@@ -52,14 +52,22 @@ namespace ch41
 			SqlConnection conn = new SqlConnection(strConn);
 			SqlCommand cmd = new SqlCommand(strSql,conn);
 			cmd.Parameters.Add("@query", SqlDbType.NVarChar).Value = (query == null ? string.Empty : query);
-			conn.Open();
-			// Closing the reader also closes the connection because of CloseConnection.
-			SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			try
+			{
+				conn.Open();
+				// Closing the reader also closes the connection because of CloseConnection.
+				SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
-			while (dr.Read())
-			  names.Add(dr.GetString(0));
-			
-			dr.Close();
+				while (dr.Read())
+				  names.Add(dr.GetString(0));
+				
+				dr.Close();
+			}
+			finally
+			{
+				// Where the query or the read fails, dr.Close() is skipped; this still releases conn.
+				conn.Close();
+			}
 
 			return names;
 		}
@@ -97,7 +105,7 @@ namespace ch41
 		private void BindList()
 		{
 			//创建连接对象
-			string strConn = "Data Source=localhost;user id=sa;password=;initial catalog=pubs";
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["ConnStr"];
 			string	strSql = null;
 
 			strSql = "select a.*,b.job_desc from employee a, jobs b where fname = @fname and a.job_id=b.job_id";
@@ -121,6 +129,8 @@ namespace ch41
 			catch(SqlException se)
 			{
 				Response.Write(se.Message);
+				// ds holds no table then; the message above is the answer.
+				return;
 			}
 			finally
 			{
