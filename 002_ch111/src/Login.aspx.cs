@@ -81,6 +81,7 @@ namespace ch111
 			}
 			catch(SqlException)
 			{
+				throw;
 			}
 			finally
 			{

@@ -140,6 +140,7 @@ namespace ch111
 			}
 			catch(SqlException)
 			{
+				throw;
 			}
 			finally
 			{
@@ -165,6 +166,7 @@ namespace ch111
 			}
 			catch(SqlException)
 			{
+				throw;
 			}
 			finally
 			{

@@ -21,7 +21,8 @@ function load() {
 	document.getElementById("history").innerHTML = html;
 }
 function send() {
-	ch111.SendMsg.SendMessage(peer, document.getElementById("content").value);
+	var res = ch111.SendMsg.SendMessage(peer, document.getElementById("content").value);
+	if (res.error) { alert(res.error); return; }
 	document.getElementById("content").value = "";
 	load();
 }
