@@ -41,8 +41,13 @@ namespace Tests
 					using (Bitmap tile = new Bitmap(Path.Combine(tiles, string.Format("l={0}&t={1}&w=100&h=100.jpg", col * 100, row * 100))))
 					{
 						Assert.Equal(new Size(100, 100), tile.Size);
+						Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg, tile.RawFormat);
+						// JPEG is lossy: each channel comes back within a few steps of the source colour.
 						foreach (Point p in new[] { new Point(1, 1), new Point(50, 50), new Point(98, 98) })
-							Assert.Equal(colors[row, col].ToArgb(), tile.GetPixel(p.X, p.Y).ToArgb());
+						{
+							Color c = tile.GetPixel(p.X, p.Y), e = colors[row, col];
+							Assert.True(Math.Abs(c.R - e.R) + Math.Abs(c.G - e.G) + Math.Abs(c.B - e.B) <= 12, e + " but " + c);
+						}
 					}
 			Directory.Delete(dir, true);
 		}

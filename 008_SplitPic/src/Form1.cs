@@ -177,39 +177,45 @@ namespace SplitPic
 			// Integer division drops partial tiles, so a 250×230 picture yields 2×2 tiles and its
 			// rightmost 50 and bottom 30 pixels are never saved; a side under 100 pixels yields no
 			// files.
-			for(int i=0; i<((source.Height)/size); i++)
+			try
 			{
-				sy = i * size;
-				for(int j=0; j<((source.Width)/size); j++)
+				for(int i=0; i<((source.Height)/size); i++)
 				{
-					sx = j * size;
-					// Destination and source rectangles are both 100×100, so each tile is copied
-					// 1:1 without scaling into the tile's top-left corner.
-					Rectangle scaledSize = new Rectangle(x,y,p,q);
-					Rectangle sourceSize = new Rectangle(sx,sy,p,q);
-					Bitmap scaledImage = new Bitmap(scaledSize.Width,scaledSize.Height);
-					Graphics graphic =
-						Graphics.FromImage(scaledImage);
+					sy = i * size;
+					for(int j=0; j<((source.Width)/size); j++)
+					{
+						sx = j * size;
+						// Destination and source rectangles are both 100×100, so each tile is copied
+						// 1:1 without scaling into the tile's top-left corner.
+						Rectangle scaledSize = new Rectangle(x,y,p,q);
+						Rectangle sourceSize = new Rectangle(sx,sy,p,q);
+						Bitmap scaledImage = new Bitmap(scaledSize.Width,scaledSize.Height);
+						Graphics graphic =
+							Graphics.FromImage(scaledImage);
 
-					graphic.SmoothingMode =
-						SmoothingMode.HighQuality;
-					graphic.CompositingQuality =
-						CompositingQuality.HighQuality;
-					graphic.DrawImage(source, scaledSize, sourceSize,
-						GraphicsUnit.Pixel);
-					graphic.Dispose();
-					// Argument {3} fills both w and h because tiles are square, e.g.
-					// "l=200&t=100&w=100&h=100.jpg" for column 2, row 1.
-					string fileName =
-						String.Format("{0}/l={1}&t={2}&w={3}&h={3}.jpg",
-						this.tbDestPath.Text, sx, sy, size);
-					scaledImage.Save(fileName);
-					scaledImage.Dispose();
+						graphic.SmoothingMode =
+							SmoothingMode.HighQuality;
+						graphic.CompositingQuality =
+							CompositingQuality.HighQuality;
+						graphic.DrawImage(source, scaledSize, sourceSize,
+							GraphicsUnit.Pixel);
+						graphic.Dispose();
+						// Argument {2} fills both w and h because tiles are square, e.g.
+						// "l=200&t=100&w=100&h=100.jpg" for column 2, row 1. With no folder chosen the
+						// name stays relative instead of starting at the root.
+						string fileName = System.IO.Path.Combine(this.tbDestPath.Text,
+							String.Format("l={0}&t={1}&w={2}&h={2}.jpg", sx, sy, size));
+						scaledImage.Save(fileName, ImageFormat.Jpeg);
+						scaledImage.Dispose();
+					}
 				}
 			}
-			// Disposing the source releases the picture file, which the Bitmap keeps locked until
-			// then.
-			source.Dispose();
+			finally
+			{
+				// Disposing the source releases the picture file, which the Bitmap keeps locked until
+				// then, also where a tile cannot be saved.
+				source.Dispose();
+			}
 		}
 
 		private void btnBrowse2_Click(object sender, System.EventArgs e)
