@@ -48,8 +48,8 @@ namespace ch101
 		[AjaxPro.AjaxMethod()]
 		public DataSet GetSubCategory(int iCategoryID)
 		{
-			// An empty DataSet is returned when the query fails, so the browser cannot tell an
-			// error from a category with no subcategories.
+			// A failed query is thrown on, so the browser gets the error instead of an empty DataSet
+			// that looks like a category with no subcategories.
 			DataSet ds = new DataSet();
 			SqlConnection cnn = new SqlConnection(ConfigurationSettings.AppSettings["ConnStr"]);
 			SqlCommand command = cnn.CreateCommand();
@@ -67,6 +67,7 @@ namespace ch101
 			}
 			catch (SqlException sex)
 			{
+				throw;
 			}
 			finally
 			{
@@ -90,6 +91,7 @@ namespace ch101
 			}
 			catch (SqlException sex)
 			{
+				throw;
 			}
 			finally
 			{
@@ -114,6 +116,7 @@ namespace ch101
 			}
 			catch (SqlException sex)
 			{
+				throw;
 			}
 			finally
 			{
