@@ -56,13 +56,13 @@ namespace ch91
 			{
 				if(iMod_H==0)
 				{
-					int iLength,iHeigth;
+					int iLength,iHeight;
 					string sTmpID;
 					sTmpID="";
 					iLength=500/iLen;
-					iHeigth=500/iLen;
-					Imgs=new ImageInfo[iLength*iHeigth];
-					for(int i=0;i<iHeigth;i++)
+					iHeight=500/iLen;
+					Imgs=new ImageInfo[iLength*iHeight];
+					for(int i=0;i<iHeight;i++)
 						for(int j=0;j<iLength;j++)	
 						{
 							// The ID doubles as the Pic.aspx query and the cached file name, so
