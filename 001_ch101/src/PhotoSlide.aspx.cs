@@ -65,7 +65,7 @@ namespace ch101
 				// beforehand, so the Close in finally only matters if Fill fails.
 				adapt.Fill(ds);
 			}
-			catch (SqlException sex)
+			catch (SqlException)
 			{
 				throw;
 			}
@@ -89,7 +89,7 @@ namespace ch101
 			{
 				adapt.Fill(ds);
 			}
-			catch (SqlException sex)
+			catch (SqlException)
 			{
 				throw;
 			}
@@ -114,7 +114,7 @@ namespace ch101
 			{
 				adapt.Fill(ds);
 			}
-			catch (SqlException sex)
+			catch (SqlException)
 			{
 				throw;
 			}
