@@ -110,8 +110,8 @@ namespace ch73
 			//XSLファイルを読み込む
 			xmlXsl.Load(strXslPath);
 
-			// InnerXml drops the XML declaration, so the caller receives only the stylesheet
-			// element as a string.
+			// InnerXml keeps the XML declaration and the comment before the stylesheet, so the
+			// caller receives the whole file as a string.
 			return xmlXsl.InnerXml;
 		}
 
